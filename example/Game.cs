@@ -74,6 +74,10 @@ public static class Game
 
     public static GameObject Find(string name) => Host.Objects.FirstOrDefault(o => o.name == name);
 
+    public static GameObject[] With<T>() => Host.Objects.Where(o => o.GetComponent<T>() != null).ToArray();
+
+    public static string Text(string name) => Find(name).GetComponent<TextMeshProUGUI>().text;
+
     static int Count(Func<GameObject, bool> what) => Host.Objects.Count(what);
 
     public static float Degrees(Quaternion rotation)
@@ -91,14 +95,14 @@ public static class Game
             case "GameScene":
                 Transform player = Find("Player").transform;
                 return state + $" player=({player.position.x:0.00}, {player.position.y:0.00}) facing={Degrees(Find("PlayerSprite").transform.rotation)}"
-                    + $" lives={player.GetComponent<PlayerController>().GetPlayerLives()} timer={Find("TimerText").GetComponent<TextMeshProUGUI>().text}"
-                    + $" {Find("ScoreText").GetComponent<TextMeshProUGUI>().text} shots={Count(o => o.GetComponent<ProjectileMovement>() != null)}"
-                    + $" pickups={Count(o => o.GetComponent<HealthIncrease>() != null)} splatters={Count(o => o.name == "BloodSplatter(Clone)")}"
+                    + $" lives={player.GetComponent<PlayerController>().GetPlayerLives()} timer={Text("TimerText")}"
+                    + $" {Text("ScoreText")} shots={With<ProjectileMovement>().Length}"
+                    + $" pickups={With<HealthIncrease>().Length} splatters={Count(o => o.name == "BloodSplatter(Clone)")}"
                     + $" decals={Count(o => o.name.StartsWith("BloodDecal"))} paused={(Find("PausePanel").activeSelf ? "yes" : "no")}";
             case "LoseScene":
-                return state + $" {Find("FinalScoreText").GetComponent<TextMeshProUGUI>().text}, {Find("FinalTimeText").GetComponent<TextMeshProUGUI>().text}";
+                return state + $" {Text("FinalScoreText")}, {Text("FinalTimeText")}";
             default:
-                return state + $" shots={Count(o => o.GetComponent<ProjectileMovement>() != null)} music={(Count(o => o.CompareTag("Script")) > 0 ? "yes" : "no")}";
+                return state + $" shots={With<ProjectileMovement>().Length} music={(Count(o => o.CompareTag("Script")) > 0 ? "yes" : "no")}";
         }
     }
 

@@ -1,6 +1,5 @@
 using System.Linq;
 using PlayerScripts;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -41,10 +40,8 @@ static class Scene
     }
 
     public static int Lives(Transform player) => player.GetComponent<PlayerController>().GetPlayerLives();
-    public static GameObject[] With<T>() => Host.Objects.Where(o => o.GetComponent<T>() != null).ToArray();
-    public static GameObject[] Aimed() => With<ProjectileMovement>().Where(o => o.transform.parent == null).ToArray();
+    public static GameObject[] Aimed() => Game.With<ProjectileMovement>().Where(o => o.transform.parent == null).ToArray();
     public static GameObject[] Named(string name) => Host.Objects.Where(o => o.name == name).ToArray();
-    public static string Text(string name) => Game.Find(name).GetComponent<TextMeshProUGUI>().text;
     public static string Active() => SceneManager.GetActiveScene().name;
     public static (string, float) LastPlayed(Transform player)
     {
@@ -64,7 +61,7 @@ static class Scene
     public static void AssertVolleys()
     {
         Transform[][] points = Enumerable.Range(1, 5).Select(n => Enumerable.Range(0, 4).Select(i => Game.Find($"Pattern{n}Point{i}").transform).ToArray()).ToArray();
-        GameObject[] Volley(int n) => With<ProjectileMovement>().Where(s => points[n - 1].Contains(s.transform.parent)).ToArray();
+        GameObject[] Volley(int n) => Game.With<ProjectileMovement>().Where(s => points[n - 1].Contains(s.transform.parent)).ToArray();
         int frame = 0;
         void RunTo(int target)
         {
@@ -184,15 +181,15 @@ public class JobTests
     {
         Scene.Play(shots: false).position = new Vector3(0, 30, 0);
         Game.Run(1);
-        GameObject first = Assert.Single(Scene.With<HealthIncrease>());
+        GameObject first = Assert.Single(Game.With<HealthIncrease>());
         Assert.InRange(first.transform.position.x, -3, 3);
         Assert.InRange(first.transform.position.y, -3, 3);
         Game.Run(594);
-        Assert.Single(Scene.With<HealthIncrease>());
+        Assert.Single(Game.With<HealthIncrease>());
         Game.Run(10);
-        Assert.Equal(2, Scene.With<HealthIncrease>().Length);
+        Assert.Equal(2, Game.With<HealthIncrease>().Length);
         Game.Run(300);
-        Assert.NotSame(first, Assert.Single(Scene.With<HealthIncrease>()));
+        Assert.NotSame(first, Assert.Single(Game.With<HealthIncrease>()));
     }
 
     [Fact]
@@ -200,7 +197,7 @@ public class JobTests
     {
         Transform player = Scene.PlayOneShot();
         Scene.RunUntilHit(player);
-        GameObject pickup = Scene.With<HealthIncrease>().First();
+        GameObject pickup = Game.With<HealthIncrease>().First();
         player.position = pickup.transform.position;
         Game.Run(1);
         Assert.DoesNotContain(pickup, Host.Objects);
@@ -214,10 +211,10 @@ public class JobTests
     {
         Scene.Play(shots: false);
         Game.Run(297);
-        Assert.Equal("00:04.95", Scene.Text("TimerText"));
-        Assert.Equal("Score: 00", Scene.Text("ScoreText"));
+        Assert.Equal("00:04.95", Game.Text("TimerText"));
+        Assert.Equal("Score: 00", Game.Text("ScoreText"));
         Game.Run(6);
-        Assert.Equal("Score: 05", Scene.Text("ScoreText"));
+        Assert.Equal("Score: 05", Game.Text("ScoreText"));
     }
 
     [Fact]
@@ -257,8 +254,8 @@ public class JobTests
         Assert.Equal("LoseScene", Scene.Active());
         Game.Run(1);
         Assert.NotEqual("Final Score: 0", score);
-        Assert.Equal(score, Scene.Text("FinalScoreText"));
-        Assert.Equal(time, Scene.Text("FinalTimeText"));
+        Assert.Equal(score, Game.Text("FinalScoreText"));
+        Assert.Equal(time, Game.Text("FinalTimeText"));
     }
 
     [Fact]
@@ -314,7 +311,7 @@ public class RuleTests
     {
         Transform player = Scene.Play(shots: false);
         Game.Run(1);
-        GameObject pickup = Assert.Single(Scene.With<HealthIncrease>());
+        GameObject pickup = Assert.Single(Game.With<HealthIncrease>());
         player.position = pickup.transform.position;
         Game.Run(1);
         Assert.DoesNotContain(pickup, Host.Objects);
@@ -328,11 +325,11 @@ public class RuleTests
     {
         Scene.Play(shots: false);
         Game.Run(3603);
-        Assert.Matches(@"^01:00\.0\d$", Scene.Text("TimerText"));
+        Assert.Matches(@"^01:00\.0\d$", Game.Text("TimerText"));
         Assert.Matches(@"^1:0\.0\d$", Game.Find("TimeCounter").GetComponent<TimeCounter>().GetTime());
-        Assert.Equal("Score: 65", Scene.Text("ScoreText"));
+        Assert.Equal("Score: 65", Game.Text("ScoreText"));
         Game.Run(303);
-        Assert.Equal("Score: 70", Scene.Text("ScoreText"));
+        Assert.Equal("Score: 70", Game.Text("ScoreText"));
     }
 
     [Fact]
