@@ -256,6 +256,8 @@ public class JobTests
         Assert.NotEqual("Final Score: 0", score);
         Assert.Equal(score, Game.Text("FinalScoreText"));
         Assert.Equal(time, Game.Text("FinalTimeText"));
+        Assert.True(Game.Click("retry"));
+        Assert.Single(Game.With<WorldScripts.SaveScore>());
     }
 
     [Fact]
@@ -347,6 +349,25 @@ public class RuleTests
         Assert.Equal(1, Time.timeScale);
         Game.Run(8);
         Assert.True(sprite.enabled);
+    }
+
+    [Fact]
+    public void TwoShotsTakingTheLastLifeInOneStepEndTheGameWithoutAnError()
+    {
+        Transform player = Scene.PlayOneShot();
+        Game.Run(1);
+        GameObject shot = Assert.Single(Scene.Aimed());
+        Object.Instantiate(shot, shot.transform.position, shot.transform.rotation);
+        player.GetComponent<PlayerController>().playerLives = 0;
+        player.position = shot.transform.position;
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.IO.StringWriter errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
+        Game.Run(1);
+        System.Console.SetError(stderr);
+        Assert.Empty(errors.ToString());
+        Assert.Equal(-1, Scene.Lives(player));
+        Assert.Equal("LoseScene", Scene.Active());
     }
 
     [Fact]

@@ -119,11 +119,11 @@ namespace PlayerScripts{
         }
 
         /// <summary>
-        /// Subtracts the given lives. playerLives must still be a valid sprite index when this is
-        /// called.
+        /// Subtracts the given lives. Below 0 the player is dead and a further hit changes nothing.
         /// </summary>
         public int SetPlayerLives(int lives)
         {
+            if (playerLives < 0) return playerLives;
             // The sprite for the life being lost is hidden before the count drops. At 2 lives,
             // sprite 2 goes off and sprites 0 and 1 stay.
             playerLivesSprites[playerLives].SetActive(false);

@@ -23,13 +23,13 @@ namespace WorldScripts
                 scoreScript = FindObjectOfType<TimeCounter>();
                 currentScore = 0;
                 currentTime = "NULL";
+                DontDestroyOnLoad(gameObject);
             }
             else if (SceneManager.GetActiveScene().name == "LoseScene")
             {
                 finalScoreText.text =  "Final Score: " + currentScore.ToString();
                 finalTimeText.text = "Final Time: " + currentTime;
             }
-            DontDestroyOnLoad(gameObject);
         }
 
 
