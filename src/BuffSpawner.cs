@@ -22,7 +22,6 @@ public class BuffSpawner : MonoBehaviour
     Vector3 randomizeSpawnLocation()
     {
         // The Vector2 becomes a Vector3 with z = 0, so x and y both fall in -3..3.
-        Vector2 vectorLocation = new Vector2(Random.Range(-3f, 3f), Random.Range(-3f, 3f));
-        return vectorLocation;
+        return new Vector2(Random.Range(-3f, 3f), Random.Range(-3f, 3f));
     }
 }
